@@ -44,7 +44,7 @@ public class Fade : MonoBehaviour
         }
     }
 
-    public void setText(string text, int textId)
+    public void setText(string text, int textId = 0)
     {
         m_textId = textId;
         m_Text.text = text;
@@ -66,7 +66,7 @@ public class Fade : MonoBehaviour
         }
     }
 
-    public void textFadeOut(string text, float fadeOutTime)
+    public void textFadeOut(string text, float fadeOutTime = 3)
     {
         m_textId++;
         setText(text, m_textId);

@@ -18,11 +18,12 @@ public class NetEndGame : SingePlayerGame
 
         // The puzzle data comes from the scene bundle. Without a bundle the scene goes back,
         // because the puzzle to load is unknown.
-        if (MySceneManager.getBundle() != null)
+        ActionParam bundle = MySceneManager.getBundle();
+        if (bundle != null)
         {
-            EndGameMenu.endGameID = (int)(MySceneManager.getBundle() as ActionParam)["endGameID"];
-            EndGameMenu.fen = (MySceneManager.getBundle() as ActionParam)["fen"].ToString();
-            EndGameMenu.price = (int)(MySceneManager.getBundle() as ActionParam)["price"];
+            EndGameMenu.endGameID = (int)bundle["endGameID"];
+            EndGameMenu.fen = bundle["fen"].ToString();
+            EndGameMenu.price = (int)bundle["price"];
 
             UI.instance.SetMode(Game.Mode.EndGame);
             UI.instance.ReadFen(EndGameMenu.fen);

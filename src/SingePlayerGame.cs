@@ -49,11 +49,12 @@ public class SingePlayerGame : Game
             case Mode.EndGame:
                 // A purchased puzzle returns early with the game over until it is started. Without
                 // a bundle the scene goes back but still falls through, leaving isGameOver false.
-                if (MySceneManager.getBundle() != null)
+                ActionParam bundle = MySceneManager.getBundle();
+                if (bundle != null)
                 {
-                    EndGameMenu.endGameID = (int)(MySceneManager.getBundle() as ActionParam)["endGameID"];
-                    EndGameMenu.fen = (MySceneManager.getBundle() as ActionParam)["fen"].ToString();
-                    EndGameMenu.price = (int)(MySceneManager.getBundle() as ActionParam)["price"];
+                    EndGameMenu.endGameID = (int)bundle["endGameID"];
+                    EndGameMenu.fen = bundle["fen"].ToString();
+                    EndGameMenu.price = (int)bundle["price"];
 
                     UI.instance.SetMode(Game.Mode.EndGame);
                     UI.instance.ReadFen(EndGameMenu.fen);
