@@ -1,0 +1,84 @@
+using System.Diagnostics;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Runs the game as the host does: the host's scenes and commands, the server stand-in in this
+/// process on a port of its own, and the real engine.
+/// </summary>
+static class H
+{
+    public static readonly string Data = Path.Combine(Path.GetTempPath(), "xq-test-" + Environment.ProcessId);
+
+    static H()
+    {
+        Environment.SetEnvironmentVariable("XQ_DATA", Data);
+        Scenes.Register();
+    }
+
+    /// <summary>A new server and new PlayerPrefs, then the scene.</summary>
+    public static void Start(string scene)
+    {
+        Server.Stop();
+        Environment.SetEnvironmentVariable("XQ_SERVER", "127.0.0.1:" + Server.Start(0));
+        NetWriter.SetUrl(GameSetting.Url);
+        if (Directory.Exists(Data)) Directory.Delete(Data, true);
+        Setting.GetPlayerPrefsInfo();
+        Do("load " + scene);
+    }
+
+    /// <summary>Host commands, each followed by a few frames.</summary>
+    public static void Do(params string[] lines)
+    {
+        foreach (var line in lines) { Host.Do(line); Host.Frames(0.1f); }
+    }
+
+    /// <summary>Runs frames until done() holds (at most 20 s).</summary>
+    public static void Until(Func<bool> done) => Assert.True(Engine.RunUntil(done, 20), "timed out");
+
+    /// <summary>What the host's show prints.</summary>
+    public static string Show()
+    {
+        var old = Console.Out;
+        var w = new StringWriter();
+        Console.SetOut(w);
+        try { Host.Do("show"); } finally { Console.SetOut(old); }
+        return w.ToString();
+    }
+
+    public static string Text(string name) => GameObject.Find(name).GetComponent<Text>().text;
+
+    public static T Find<T>(string name) where T : Component => GameObject.Find(name).GetComponent<T>();
+
+    /// <summary>Logs in a new one-key account and waits for the enter scene.</summary>
+    public static void Login()
+    {
+        Start("login");
+        Do("tap oneKeyRegister");
+        Until(() => Scene() == "enter");
+    }
+
+    public static string Scene() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name;
+
+    /// <summary>A second player: another host process on the same server.</summary>
+    public static Process Second(string scene)
+    {
+        var p = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "example.dll") + " " + scene)
+        { RedirectStandardInput = true, RedirectStandardOutput = true, UseShellExecute = false };
+        p.Environment["XQ_DATA"] = Data + "-2";
+        p.Environment["XQ_SERVER"] = Environment.GetEnvironmentVariable("XQ_SERVER");
+        var proc = Process.Start(p);
+        proc.OutputDataReceived += (_, e) => { lock (Out) Out.Add(e.Data ?? ""); };
+        proc.BeginOutputReadLine();
+        return proc;
+    }
+
+    /// <summary>Everything the second player's host printed.</summary>
+    public static readonly List<string> Out = new List<string>();
+
+    /// <summary>Waits for a line of the second host's output that contains text.</summary>
+    public static void Expect(string text) => Until(() => { lock (Out) return Out.Any(l => l.Contains(text)); });
+}
