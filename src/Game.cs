@@ -16,7 +16,6 @@ public abstract class Game : MonoBehaviour
     public static bool isRedComputer, isBlackComputer = true, isMirror, isGameOver, isMove, computerThinking, isOnlineCalculator;
 
     const int MoveFrames = 8;
-    bool started;
     int sqSelected, askedId = -1, movingMv, moveFrame;
     GameObject moving;
     Vector3 moveFrom;
@@ -32,11 +31,13 @@ public abstract class Game : MonoBehaviour
         computerThinking = false;
     }
 
+    void Start()
+    {
+        SubclassStart();
+    }
+
     void Update()
     {
-        // SubclassStart waits for the first Update, so that every other script of the scene has run
-        // its Start (UI's LevelNameRT, Sound.instance and the engine bridge are set there).
-        if (!started) { started = true; SubclassStart(); return; }
         if (isMove) { StepMove(); return; }
         if (mode == Mode.PlaceGame || isGameOver || computerThinking) return;
         if (!MyInput.GetMouseButtonDown(0)) return;
