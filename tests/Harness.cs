@@ -11,13 +11,20 @@ using Xunit;
 /// </summary>
 static class H
 {
-    public static readonly string Data = Path.Combine(Path.GetTempPath(), "xq-test-" + Environment.ProcessId);
+    static readonly string Root = Path.Combine(Path.GetTempPath(), "xq-test-" + Environment.ProcessId);
+    static int run;
+
+    /// <summary>This test's data folder (the app's persistentDataPath, with its PlayerPrefs).</summary>
+    public static string Data => Environment.GetEnvironmentVariable("XQ_DATA");
 
     static H()
     {
-        Environment.SetEnvironmentVariable("XQ_DATA", Data);
+        Fresh();
         Scenes.Register();
     }
+
+    /// <summary>A new data folder, so new PlayerPrefs.</summary>
+    public static void Fresh() => Environment.SetEnvironmentVariable("XQ_DATA", Path.Combine(Root, "" + ++run));
 
     /// <summary>A new server and new PlayerPrefs, then the scene.</summary>
     public static void Start(string scene)
@@ -25,7 +32,7 @@ static class H
         Server.Stop();
         Environment.SetEnvironmentVariable("XQ_SERVER", "127.0.0.1:" + Server.Start(0));
         NetWriter.SetUrl(GameSetting.Url);
-        if (Directory.Exists(Data)) Directory.Delete(Data, true);
+        Fresh();
         Setting.GetPlayerPrefsInfo();
         Do("load " + scene);
     }
