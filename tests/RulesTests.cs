@@ -126,8 +126,6 @@ public class RulesTests
     {
         Game.mode = Game.Mode.Challenge;
         MyTextAsset.textIndex = 0;
-        PlayerPrefs.SetInt("maxLevel0", 0);
-        PlayerPrefs.SetInt("chessBookIndex0", 0);
         H.Start("chess");
         Choose(3);
         Assert.Equal("第1关", H.Text("LevelNum"));
@@ -168,8 +166,6 @@ public class RulesTests
     public void SetUpSavedAndReadBackByQiPu()
     {
         Game.mode = Game.Mode.PlaceGame;
-        PlayerPrefs.SetString("QiPu", "");
-        PlayerPrefs.SetInt("QiPuHao", 1);
         H.Start("chess");
         H.Do("board 16", "board e0", "board 32", "board d9", "board 23", "board a5", "tap Save", "type QiPuMing mine", "tap Ok");
         string fen = Position.ToFenString();

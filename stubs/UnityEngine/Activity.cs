@@ -38,7 +38,7 @@ namespace UnityEngine
                     return null;
                 case "OpenFloatWindow": floatOpen = Convert.ToBoolean(args[0]); return null;
                 case "addFloatWinTime": floatTime += Convert.ToSingle(args[0]); return null;
-                case "getFloatWinTime": return floatTime;
+                case "getFloatWinTime": return floatTime / 1000; // kept in ms as Shop adds it, answered in s as Sign reads it
                 case "CopyTextToClipboard": Console.WriteLine("Clipboard: " + args[0]); return null;
                 case "OpenImage": Console.WriteLine("OpenImage: " + args[0]); return null;
                 case "QuitGame": Console.WriteLine("QuitGame"); Engine.OnQuit?.Invoke(); return null;

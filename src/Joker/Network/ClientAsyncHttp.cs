@@ -100,10 +100,11 @@ namespace Joker.Network
             }
 
 
-            // Set only when writing the body raised a WebException. Other exceptions are only
-            // logged and leave the request to the timeout.
+            // Set when the connection failed (while writing the body, or on .NET while getting the
+            // response). Other exceptions are only logged and leave the request to the timeout.
             if (_isConnectFailedTriggered) {
                 _isConnectFailedTriggered = false;
+                _isWaitingResponse = false;
                 if (OnConnectFailed != null) {
                     OnConnectFailed();
                 }
@@ -159,9 +160,10 @@ namespace Joker.Network
                 HttpWebResponse webResponse = (HttpWebResponse)webRequest.EndGetResponse(ar);
                 OnResponseReceived(webResponse, webRequest);
             }
-            catch (Exception ex)
+            catch (WebException ex)
             {
-                throw ex;
+                // .NET connects here: no reply and no abort (a time-out's) means the connection failed.
+                if (ex.Status != WebExceptionStatus.RequestCanceled && ex.Response == null) _isConnectFailedTriggered = true;
             }
         }
 
