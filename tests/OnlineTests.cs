@@ -285,12 +285,12 @@ public class OnlineTests : IDisposable
         H.Until(() => PersonalInfo.TableId != table);
     }
 
-    /// <summary>Private table from the set-up (clocks, stake), invitation copied, joined by number (a bad one refused), started from the set-up.</summary>
+    /// <summary>Private table from the set-up (clocks, stake), invitation copied, joined by number (a bad one refused), started from the set-up; a mate makes the mated side send its loss.</summary>
     [Fact]
-    public void PrivateTableFromSetUpJoinedByNumber()
+    public void PrivateTableFromSetUpJoinedByNumberAndWonByMate()
     {
         H.Login();
-        H.Do("load chooseRoom", "tap CreateRoom", "tap Init", "board h2", "board e2", "type tableCoin 30");
+        H.Do("load chooseRoom", "tap CreateRoom", "tap Clean", "board 16", "board d0", "board 32", "board e9", "board 23", "board a8", "board 24", "board b7", "type tableCoin 30");
         foreach (var (clock, m, s) in new[] { ("allTime", 5, 0), ("moveTime", 1, 0), ("countdownTime", 0, 30) })
             H.Do($"type {clock}Minutes {m}", $"type {clock}Seconds {s}");
         H.Do("tap Finish");
@@ -305,6 +305,10 @@ public class OnlineTests : IDisposable
         H.Do("tap startButton");
         Tell("tap startButton");
         H.Until(() => !Game.isGameOver);
-        Sees("2 . C . . C . . . .");
+        Sees("7 . R . . . . . . .");
+        int coin = PersonalInfo.coin;
+        H.Do("move b7b9");
+        H.Until(() => PersonalInfo.coin == coin + 30);
+        See("金币:" + PersonalInfo.coin + "(+30)");
     }
 }
