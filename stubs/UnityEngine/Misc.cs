@@ -66,7 +66,6 @@ namespace UnityEngine
         internal static double t;
         static readonly Stopwatch clock = Stopwatch.StartNew();
         public static float time => (float)t;
-        public static float deltaTime => timeScale / 60f;
         public static float realtimeSinceStartup => (float)clock.Elapsed.TotalSeconds;
         public static int frameCount { get; internal set; }
         public static float timeScale { get; set; } = 1;
