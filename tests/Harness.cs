@@ -1,4 +1,5 @@
 using System.Diagnostics;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -33,6 +34,7 @@ static class H
         Environment.SetEnvironmentVariable("XQ_SERVER", "127.0.0.1:" + Server.Start(0));
         NetWriter.SetUrl(GameSetting.Url);
         Fresh();
+        ResetPrompts();
         Setting.GetPlayerPrefsInfo();
         Do("load " + scene);
     }
@@ -47,14 +49,33 @@ static class H
     public static void Until(Func<bool> done) => Assert.True(Engine.RunUntil(done, 20), "timed out");
 
     /// <summary>What the host's show prints.</summary>
-    public static string Show()
+    public static string Show() => Capture(() => Host.Do("show"));
+
+    /// <summary>What the game prints while the commands run.</summary>
+    public static string Printed(params string[] lines) => Capture(() => Do(lines));
+
+    static string Capture(Action run)
     {
         var old = Console.Out;
         var w = new StringWriter();
         Console.SetOut(w);
-        try { Host.Do("show"); } finally { Console.SetOut(old); }
+        try { run(); } finally { Console.SetOut(old); }
         return w.ToString();
     }
+
+    /// <summary>n hints left: Prompt reads its count from PlayerPrefs again.</summary>
+    public static void Prompts(int n)
+    {
+        PlayerPrefs.SetInt("PromptTimes", n);
+        ResetPrompts();
+    }
+
+    // Prompt keeps its count in a static once read; a new test's PlayerPrefs must be read anew.
+    static void ResetPrompts() => typeof(Prompt).GetField("PromptTimes", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, -1);
+
+    /// <summary>A square or a move as UCCI writes them ("h2", "h2e2").</summary>
+    public static int Sq(string s) => Position.COORD_XY(s[0] - 'a' + 3, 12 - (s[1] - '0'));
+    public static int Mv(string m) => Position.MOVE(Sq(m[..2]), Sq(m[2..]));
 
     public static string Text(string name) => GameObject.Find(name).GetComponent<Text>().text;
 
@@ -85,7 +106,4 @@ static class H
 
     /// <summary>Everything the second player's host printed.</summary>
     public static readonly List<string> Out = new List<string>();
-
-    /// <summary>Waits for a line of the second host's output that contains text.</summary>
-    public static void Expect(string text) => Until(() => { lock (Out) return Out.Any(l => l.Contains(text)); });
 }

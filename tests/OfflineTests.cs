@@ -29,18 +29,6 @@ public class OfflineTests
         return s[s.IndexOf("\n9 ")..];
     }
 
-    static string Out(params string[] lines)
-    {
-        var old = Console.Out;
-        var w = new StringWriter();
-        Console.SetOut(w);
-        try { H.Do(lines); } finally { Console.SetOut(old); }
-        return w.ToString();
-    }
-
-    static int Sq(string s) => Position.COORD_XY(s[0] - 'a' + 3, 12 - (s[1] - '0'));
-    static int Mv(string m) => Position.MOVE(Sq(m[..2]), Sq(m[2..]));
-
     static string Fen(int book, int level) => File.ReadAllLines(Path.Combine(AppContext.BaseDirectory, "Resources", "book" + book + ".txt"))[level].Split(' ', 2)[1];
 
     /// <summary>Against the engine: a reply, undo of two plies, a hint, a banned reply replaced, mirror.</summary>
@@ -146,7 +134,7 @@ public class OfflineTests
         Chess(Game.Mode.SingePlayerGame);
         var dir = Directory.CreateDirectory(Path.Combine(H.Data, "pgn")).FullName;
         string fen = Open.OpenFen[0];
-        File.WriteAllText(Path.Combine(dir, "a.pgn"), $"{fen}|0|{Mv("h2e2")}|{Mv("h9g7")}\n{{1}} 炮二平五\n");
+        File.WriteAllText(Path.Combine(dir, "a.pgn"), $"{fen}|0|{H.Mv("h2e2")}|{H.Mv("h9g7")}\n{{1}} 炮二平五\n");
         H.Do("call UI.LoadButton", "tap NextButton");
         Assert.Equal((Game.Mode.DaPu, 2), (Game.mode, Position.nMoveNum));
         H.Do("tap CommentButton");
@@ -154,7 +142,7 @@ public class OfflineTests
         H.Do("tap CommentButton", "tap PreviousButton", "call DaPu.Auto");
         H.Until(() => Position.nMoveNum == 3 && DaPu.instance.AutoButtonText.text == "自动");
         Assert.Contains("7 . c . . . . n c .", Board());
-        File.WriteAllText(Path.Combine(dir, "b.pgn"), $"{fen}|0#4|{Mv("h2e2")}#6|{Mv("h9g7")}#0|{Mv("b2e2")}#1\n{{3}} 变着\n");
+        File.WriteAllText(Path.Combine(dir, "b.pgn"), $"{fen}|0#4|{H.Mv("h2e2")}#6|{H.Mv("h9g7")}#0|{H.Mv("b2e2")}#1\n{{3}} 变着\n");
         H.Do("call UI.LoadButton", "tap NextButton");
         Assert.Contains("Text: 2", H.Show());
         H.Do("call Spinner.OnClickItem 1", "tap CommentButton");
@@ -278,7 +266,7 @@ public class OfflineTests
     public void ShareScreenshot()
     {
         Chess(Game.Mode.SingePlayerGame);
-        var o = Out("call UI.Share", "wait 0.3");
+        var o = H.Printed("call UI.Share", "wait 0.3");
         var png = Assert.Single(Directory.GetFiles(H.Data, "Screenshot*.png"));
         Assert.Contains("OpenImage: " + png, o);
         Assert.Equal("\x89PNG", Encoding.Latin1.GetString(File.ReadAllBytes(png), 0, 4));

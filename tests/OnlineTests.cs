@@ -1,5 +1,4 @@
 using System.Diagnostics;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -19,15 +18,6 @@ public class OnlineTests : IDisposable
     static void To(string scene) => H.Until(() => H.Scene() == scene);
 
     static string Field(string name) => H.Find<InputField>(name).text;
-
-    static string Printed(params string[] lines)
-    {
-        var old = Console.Out;
-        var w = new StringWriter();
-        Console.SetOut(w);
-        try { H.Do(lines); } finally { Console.SetOut(old); }
-        return w.ToString();
-    }
 
     void Two(params string[] lines)
     {
@@ -100,7 +90,7 @@ public class OnlineTests : IDisposable
         Environment.SetEnvironmentVariable("XQ_MIN_VERSION", "" + (Setting.versionCode + 1));
         try { H.Start("login"); } finally { Environment.SetEnvironmentVariable("XQ_MIN_VERSION", null); }
         See("message text: 当前版本过低");
-        Assert.Contains("OpenURL https://games.example/xiangqi.apk", Printed("tap ok"));
+        Assert.Contains("OpenURL https://games.example/xiangqi.apk", H.Printed("tap ok"));
     }
 
     /// <summary>Lobby: score and coins, nickname (empty refused), the gift once, the 20-coin gates, make money, exit turns auto login off.</summary>
@@ -159,7 +149,6 @@ public class OnlineTests : IDisposable
     {
         Environment.SetEnvironmentVariable("XQ_NEW_COINS", "20300");
         try { H.Login(); } finally { Environment.SetEnvironmentVariable("XQ_NEW_COINS", null); }
-        typeof(Prompt).GetField("PromptTimes", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, 3);
         H.Do("load shop");
         void Pay(string goods, int more, int coins, string text)
         {
@@ -296,7 +285,7 @@ public class OnlineTests : IDisposable
         H.Do("tap Finish");
         See("底注:30");
         string table = PersonalInfo.TableId.ToString("000000");
-        Assert.Contains("Clipboard: 快来象棋神域好友专区" + table + "号房间和我下棋吧，底注30金币。", Printed("tap inviteFriend"));
+        Assert.Contains("Clipboard: 快来象棋神域好友专区" + table + "号房间和我下棋吧，底注30金币。", H.Printed("tap inviteFriend"));
         Two("load inputRoomNum", "type roomNum x", "call InputRoomNum.OK");
         Sees("message text: 请输入正确的房间号");
         Tell("type roomNum " + PersonalInfo.TableId, "call InputRoomNum.OK");

@@ -1,13 +1,10 @@
-using System.Reflection;
 using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
 public class RulesTests
 {
-    static int Sq(string s) => Position.COORD_XY(s[0] - 'a' + 3, 12 - (s[1] - '0'));
     static string Name(int sq) => $"{(char)('a' + Position.FILE_X(sq) - 3)}{12 - Position.RANK_Y(sq)}";
-    static int Mv(string m) => Position.MOVE(Sq(m[..2]), Sq(m[2..]));
 
     static string Fen(string ps, string side = "w")
     {
@@ -19,7 +16,7 @@ public class RulesTests
     static void B(string ps, string side = "w") => Position.FromFen(Fen(ps, side).ToCharArray());
 
     static string Moves(string from = null) => string.Join(" ", Position.LegalMoves()
-        .Where(m => from == null || Position.SRC(m) == Sq(from)).Select(m => Name(Position.SRC(m)) + Name(Position.DST(m))).OrderBy(s => s));
+        .Where(m => from == null || Position.SRC(m) == H.Sq(from)).Select(m => Name(Position.SRC(m)) + Name(Position.DST(m))).OrderBy(s => s));
 
     // Each piece's moves with its blocks: palace, horse leg, elephant eye and river, cannon screen, pawn before/after the river, rook blocked.
     [Fact]
@@ -57,7 +54,7 @@ public class RulesTests
         Assert.Equal("", Moves("e4"));
         B("Ke0 kd9 re7 Ne3");
         Assert.Equal("", Moves("e3"));
-        Assert.False(Position.MakeMove(Mv("e3d5")));
+        Assert.False(Position.MakeMove(H.Mv("e3d5")));
     }
 
     // No legal move loses: a mate, and a stalemate without check.
@@ -81,11 +78,11 @@ public class RulesTests
         Position.FromFen(start.ToCharArray());
         Assert.Equal(start, Position.ToFenString());
         Assert.Equal(start, Position.startFen);
-        Assert.True(Position.MakeMove(Mv("h2e2")) && Position.MakeMove(Mv("h9g7")));
+        Assert.True(Position.MakeMove(H.Mv("h2e2")) && Position.MakeMove(H.Mv("h9g7")));
         Assert.Equal(-2, Position.LastMove().CptDrw);
         string before = Position.ToFenString(), mvs = Position.GetAllMv();
-        Assert.False(Position.MakeMove(Mv("e2e7")));
-        Assert.True(Position.MakeMove(Mv("e2e6")));
+        Assert.False(Position.MakeMove(H.Mv("e2e7")));
+        Assert.True(Position.MakeMove(H.Mv("e2e6")));
         Assert.True(Position.LastMove().CptDrw > 0);
         Assert.Equal(4, Position.nMoveNum);
         Position.UndoMakeMove();
@@ -156,7 +153,7 @@ public class RulesTests
             Assert.True(GameObject.Find("" + pc).transform.position.y > 9.5f, bad);
             Assert.Equal(0, Position.ucsqPieces[pc]);
             H.Do("board " + good);
-            Assert.Equal(Sq(good), Position.ucsqPieces[pc]);
+            Assert.Equal(H.Sq(good), Position.ucsqPieces[pc]);
         }
         Assert.Contains("这个棋子不能放在这里", H.Show());
     }
@@ -179,19 +176,13 @@ public class RulesTests
         Assert.Contains("5 R . . . . . . . .", H.Show());
     }
 
-    static void Prompts(int n)
-    {
-        PlayerPrefs.SetInt("PromptTimes", n);
-        typeof(Prompt).GetField("PromptTimes", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, -1);
-    }
-
     // Buy's count: refused when max is below 1, kept between 1 and max by Add and Sub, the cost following it.
     [Fact]
     public void BuyCountStaysInBounds()
     {
         H.Login();
-        try { Prompts(99); H.Do("load shop", "call Shop.PromptButton"); }
-        finally { Prompts(3); }
+        H.Prompts(99);
+        H.Do("load shop", "call Shop.PromptButton");
         Assert.Null(GameObject.Find("Buy"));
         Assert.Contains("已达购买上限", H.Show());
         H.Do("call Shop.boardButton", "call Buy.Add");
