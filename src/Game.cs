@@ -38,6 +38,7 @@ public abstract class Game : MonoBehaviour
 
     void Update()
     {
+        if (isGameOver) computerThinking = false;
         if (isMove) { StepMove(); return; }
         if (mode == Mode.PlaceGame || isGameOver || computerThinking) return;
         if (!MyInput.GetMouseButtonDown(0)) return;

@@ -4,7 +4,7 @@ using UnityEngine.UI;
 
 /// <summary>
 /// Message box: its text, an OK and a cancel button. Each button hides the box and then runs its
-/// action; the box also hides itself after the given seconds.
+/// action; after the given seconds the box closes as its cancel button does.
 /// </summary>
 public class Message : MonoBehaviour
 {
@@ -37,7 +37,12 @@ public class Message : MonoBehaviour
         cancel.onClick.RemoveAllListeners();
         cancel.onClick.AddListener(() => { InvokeSleep(); cancelAction?.Invoke(); });
         gameObject.SetActive(true);
-        Invoke("InvokeSleep", seconds);
+        Invoke("TimeOut", seconds);
+    }
+
+    void TimeOut()
+    {
+        cancel.onClick.Invoke();
     }
 
     public void InvokeSleep()

@@ -234,13 +234,14 @@ public class OnlineTests : IDisposable
         H.Until(() => !Game.isGameOver);
     }
 
-    /// <summary>Public room, two hosts: moves cross both ways with the clocks; a draw refused, then accepted.</summary>
+    /// <summary>Public room, two hosts: moves cross both ways with each side's own clock; a draw refused, then accepted.</summary>
     [Fact]
     public void PublicRoomMovesClocksAndDraw()
     {
         PublicTable();
-        H.Do("move h2e2");
+        H.Do("wait 3", "move h2e2");
         Sees("2 . C . . C . . . .");
+        Sees("allTime0: 9:59");
         Tell("move h7e7");
         See("7 . c . . c . . . .");
         H.Until(() => H.Text("allTime0").StartsWith("9:5"));
@@ -256,17 +257,23 @@ public class OnlineTests : IDisposable
         Assert.Contains("startButton", H.Show());
     }
 
-    /// <summary>Public room, two hosts: a resignation with coin and score changes; the other leaves (fled); change table.</summary>
+    /// <summary>Public room, two hosts: a resignation after one's own move, with coin and score changes; its box left alone brings start back; the next game takes taps; the other leaves (fled); change table.</summary>
     [Fact]
     public void PublicRoomResignLeaveAndChangeTable()
     {
         PublicTable();
+        H.Do("move h2e2");
+        Sees("2 . C . . C . . . .");
         H.Do("tap menu", "tap lossButton");
         See("金币:95(-5)");
         Sees("积分:10(+10) / 金币:105(+5)");
-        H.Do("tap ok");
         Tell("tap ok");
+        H.Do("wait 10");
+        Assert.Contains("startButton", H.Show());
+        H.Do("tap startButton");
         H.Until(() => !Game.isGameOver);
+        H.Do("move h2e2");
+        Assert.Contains("2 . C . . C . . . .", H.Show());
         Tell("tap menu", "tap exitButton");
         See("逃跑 / 积分:10(+10) / 金币:100(+5)");
         int table = PersonalInfo.TableId;

@@ -519,7 +519,7 @@ public static class Server
         t.Begun = t.MoveStart = DateTime.Now;
     }
 
-    // 2009: the mover's clock goes down; push 2010 to the other, its own clock first.
+    // 2009: the mover's clock goes down; push 2010 to the other, red's clock first.
     static void Move(Table t, Account a, Dictionary<string, object> q)
     {
         DateTime now = DateTime.Now;
@@ -531,7 +531,7 @@ public static class Server
         t.LastMove = I(q, "Move");
         t.CptDrw = I(q, "CptDrw");
         Push(t.Seats[1 - a.Seat], 2010,
-            new Body().I(t.LastMove).F(t.Clock[1 - a.Seat]).F(t.Clock[a.Seat]).S(t.CurFen));
+            new Body().I(t.LastMove).F(t.Clock[0]).F(t.Clock[1]).S(t.CurFen));
     }
 
     // Ends the game: winner seat gets the stake (-1 a draw); with push 1009 for a loss.
