@@ -16,6 +16,7 @@ public class MyTextAsset
     public static MyTextAsset instance = new MyTextAsset();
     static readonly ChessBook[][] books = new ChessBook[4][];
     static int index;
+    static bool refused;
 
     static ChessBook[] Book()
     {
@@ -43,7 +44,9 @@ public class MyTextAsset
 
     public static int getChessBookIndex()
     {
-        return index;
+        if (!refused) return index;
+        refused = false;
+        return -1;
     }
 
     public static void setChessBookIndex(int i)
@@ -62,11 +65,11 @@ public class MyTextAsset
         index = Math.Clamp(PlayerPrefs.GetInt("chessBookIndex" + textIndex, 0), 0, getMaxLevel());
     }
 
-    /// <summary>On to the next level if it is open, else the index goes negative.</summary>
+    /// <summary>On to the next level if it is open; else the current level stays and the next read of the index is negative.</summary>
     public void setNextChessBookIndex()
     {
-        index = index + 1 <= getMaxLevel() ? index + 1 : -1;
-        if (index >= 0) saveChessBookIndex();
+        refused = index + 1 > getMaxLevel();
+        if (!refused) { index++; saveChessBookIndex(); }
     }
 
     public ChessBook getChessBook()

@@ -117,7 +117,7 @@ public class RulesTests
 
     static void Choose(int level) => H.Do("call UI.ChoiceButton", "type InputLevel " + level, "call UI.ChoicePanelOKButton");
 
-    // Challenge: the choice is clamped to the levels reached; a loss (the engine mates) opens nothing; a win (by stalemate) opens the next level.
+    // Challenge: the choice is clamped to the levels reached; a loss (the engine mates) opens nothing; a win (by stalemate) opens the next level; Next before a win keeps the level.
     [Fact]
     public void ChallengeLevelOpensOnlyOnWin()
     {
@@ -139,6 +139,11 @@ public class RulesTests
         Assert.Equal("第2关", H.Text("LevelNum"));
         Assert.Contains("最高关卡为第2关", H.Show());
         Assert.Equal("4ka3/9/b3b4/2RN5/9/9/9/4B4/5p3/3AK1B2 w", Position.ToFenString());
+        H.Do("call UI.Next");
+        Assert.Equal("第2关", H.Text("LevelNum"));
+        UI.instance.ReadFen(Fen("Kd0 ke9 Ra7 Pg9"));
+        H.Do("move a7a8", "call UI.Next");
+        Assert.Equal("第3关", H.Text("LevelNum"));
     }
 
     // Set-up taps: a piece tapped onto a square it may not stand on stays in the box; on its own square it is laid.
