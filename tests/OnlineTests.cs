@@ -176,7 +176,7 @@ public class OnlineTests : IDisposable
         To("endGame");
     }
 
-    /// <summary>Market: puzzles made from the set-up, listed under all and mine, paged; bought, tried again, won and paid; settled by the owner.</summary>
+    /// <summary>Market: puzzles made from the set-up, listed under all and mine (none shown when one has none), paged; bought, tried again, won and paid; settled by the owner, and gone from the list.</summary>
     [Fact]
     public void EndGameMarketCreateListBuyWinSettle()
     {
@@ -199,7 +199,9 @@ public class OnlineTests : IDisposable
 
         H.Do("load login", "tap oneKeyRegister");
         To("enter");
-        H.Do("load chooseRoom", "tap endGame", "tap All", "call EndGame.OnClickNext");
+        H.Do("load chooseRoom", "tap endGame", "tap My");
+        Assert.DoesNotContain("Settlement", H.Show());
+        H.Do("tap All", "call EndGame.OnClickNext");
         See("nameText: mate");
         H.Do("tap button 0");
         See("30金币挑战");
@@ -220,6 +222,7 @@ public class OnlineTests : IDisposable
         H.Do("tap Settlement");
         See("恭喜您获得了30个金币");
         Assert.Equal(1020, PersonalInfo.coin);
+        Assert.DoesNotContain("挑战数", H.Show());
     }
 
     void PublicTable()
