@@ -1,5 +1,6 @@
 // Stand-in of the game's Android activity: engine process, saved games, pause/resume, phone calls.
 using System.Diagnostics;
+using System.Globalization;
 using System.Reflection;
 
 namespace UnityEngine
@@ -14,7 +15,8 @@ namespace UnityEngine
         static object[] kept;
         static Dictionary<int, string> comments = new Dictionary<int, string>();
         static bool floatOpen;
-        static float floatTime;
+        // The floating window's time is kept in the app's data folder, read back when the stand-in starts.
+        static float floatTime = File.Exists(FloatFile()) ? float.Parse(File.ReadAllText(FloatFile()), CultureInfo.InvariantCulture) : 0;
 
         public static object Call(string method, object[] args)
         {
@@ -37,7 +39,11 @@ namespace UnityEngine
                     Engine.Post(() => SendTo("Setting", "SelectPicReturnInfo", img));
                     return null;
                 case "OpenFloatWindow": floatOpen = Convert.ToBoolean(args[0]); return null;
-                case "addFloatWinTime": floatTime += Convert.ToSingle(args[0]); return null;
+                case "addFloatWinTime":
+                    floatTime += Convert.ToSingle(args[0]);
+                    Directory.CreateDirectory(Application.persistentDataPath);
+                    File.WriteAllText(FloatFile(), floatTime.ToString(CultureInfo.InvariantCulture));
+                    return null;
                 case "getFloatWinTime": return floatTime / 1000; // kept in ms as Shop adds it, answered in s as Sign reads it
                 case "CopyTextToClipboard": Console.WriteLine("Clipboard: " + args[0]); return null;
                 case "OpenImage": Console.WriteLine("OpenImage: " + args[0]); return null;
@@ -47,8 +53,9 @@ namespace UnityEngine
             return null;
         }
 
-        // The phone's pause and resume; the proxy is called on the frame loop, in this order.
-        public static void Pause() { Engine.Post(() => Invoke(listener, "onPause")); }
+        // The phone's pause and resume; the proxy is called on the frame loop, in this order. A resume
+        // hands back only what the game handed over at the pause before it.
+        public static void Pause() { Engine.Post(() => { kept = null; Invoke(listener, "onPause"); }); }
 
         public static void Resume()
         {
@@ -60,6 +67,8 @@ namespace UnityEngine
             string v = Environment.GetEnvironmentVariable(name);
             return string.IsNullOrEmpty(v) ? def : v;
         }
+
+        static string FloatFile() { return Path.Combine(Application.persistentDataPath, "floatWinTime"); }
 
         static string PgnDir() { return Setting("XQ_PGN_DIR", Path.Combine(Application.persistentDataPath, "pgn")); }
 
