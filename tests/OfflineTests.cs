@@ -297,7 +297,8 @@ public class OfflineTests
             string got = null;
             bool timedOut = false, refused = false, failed = false;
             ClientAsyncHttp.Create(url + "ok", "hi", s => got = s, 5).Request();
-            var slow = ClientAsyncHttp.Create(url + "slow", "x", _ => failed = true, 0.5f);
+            Assert.True(Engine.RunUntil(() => got != null, 5));
+            var slow = ClientAsyncHttp.Create(url + "slow", "x", _ => failed = true, 1.5f);
             slow.OnRequestTimeOut = () => timedOut = true;
             slow.OnConnectFailed = () => failed = true;
             slow.Request();
@@ -305,7 +306,7 @@ public class OfflineTests
             none.OnConnectFailed = () => refused = true;
             none.OnRequestTimeOut = () => failed = true;
             none.Request();
-            Assert.True(Engine.RunUntil(() => got != null && timedOut && refused, 5), $"{got} {timedOut} {refused}");
+            Assert.True(Engine.RunUntil(() => timedOut && refused, 5), $"{timedOut} {refused}");
             Engine.Run(2);
             Assert.Equal("echo hi", got);
             Assert.False(failed);
