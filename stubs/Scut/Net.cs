@@ -43,10 +43,10 @@ public class Net : MonoBehaviour
         action.SendParameter(writer, actionParam);
         byte[] frame = writer.Frame(actionId);
         Pending p = new Pending { Action = action, Callback = callback };
-        lock (pending) pending.Add(p);
         try
         {
             Connect();
+            lock (pending) pending.Add(p);
             stream.Write(frame, 0, frame.Length);
         }
         catch (Exception e)
