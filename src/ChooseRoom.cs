@@ -141,10 +141,11 @@ public class ChooseRoom : MonoBehaviour
     {
         Send(2011, (ActionResult actionResult) =>
         {
-            // GameCoin replaces the stored total, and the prompt shows that total.
+            // GameCoin replaces the stored total, and the prompt shows what it added.
+            int before = PersonalInfo.coin;
             PersonalInfo.coin = ((ActionParam)actionResult).Get<int>("GameCoin");
             chooseRoomView.setCoin(PersonalInfo.coin);
-            PromptMessage("恭喜您获得了" + PersonalInfo.coin + "个金币");
+            PromptMessage("恭喜您获得了" + (PersonalInfo.coin - before) + "个金币");
         }, null);
     }
 }

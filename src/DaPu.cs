@@ -23,7 +23,7 @@ public class DaPu : MonoBehaviour {
 	private string fen = string.Empty;
 	private int mode;
 	//开始播放按钮标志
-	private static bool AutoLock = false;
+	private bool AutoLock = false;
 
 	//总步数
 	private int nMaxMove;
@@ -139,9 +139,7 @@ public class DaPu : MonoBehaviour {
 			path += "棋手";
 		}
 
-		// The "hh" format is a 12-hour clock, so morning and afternoon saves at the same clock
-		// time get the same name.
-		path += (System.DateTime.Now).ToString("yyMMddhhmmss")+ ".pgn";
+		path += (System.DateTime.Now).ToString("yyMMddHHmmss")+ ".pgn";
 	
 		using (AndroidJavaClass ajc = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
 		{

@@ -23,13 +23,13 @@ public class MyEndGameList : GridSystem, IEndGameList
 
 	public bool UpdateInfo(int page, ActionResult actionResult)
 	{
-		this.ar = actionResult;
 		Count = (int)(actionResult ["Count"]);
 		UnityEngine.Debug.Log (Count);
 		if (Count == 0)
 		{
 			return false;
 		}
+		this.ar = actionResult;
 		for(int i = 0; i < getButtonSpriteLength();i++)
 		{
 			MyEndGameCell myEndGameCell = (MyEndGameCell)cellArray [i];

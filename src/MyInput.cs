@@ -6,7 +6,7 @@ public class MyInput
 	public static bool GetMouseButtonDown(int button)
 	{
 		if (Input.GetMouseButtonDown (button)) {
-			if (EventSystem.current.IsPointerOverGameObject(Input.GetTouch(0).fingerId))
+			if (EventSystem.current.IsPointerOverGameObject(Input.touchCount > 0 ? Input.GetTouch(0).fingerId : -1))
 			{
 				return false;
 			}

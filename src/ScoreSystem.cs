@@ -110,6 +110,10 @@ public class ScoreSystem : MonoBehaviour
             int win = PlayerPrefs.GetInt("win", 0);
             PlayerPrefs.SetInt("win", win + 1);
         }
+        else if (winPlayer == 2)
+        {
+            PlayerPrefs.SetInt("draw", PlayerPrefs.GetInt("draw", 0) + 1);
+        }
         else
         {
             int loss = PlayerPrefs.GetInt("loss", 0);

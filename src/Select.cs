@@ -60,13 +60,10 @@ public class Select : MonoBehaviour {
 		if (index == -1) {
 			BoaedEffect.SetActive (false);
 		} else if (index >= 0 && index < nca.cols.Length) {
-			// On first activation the colour is not applied; only later calls set the material
-			// colour.
 			if (!BoaedEffect.activeSelf) {
 				BoaedEffect.SetActive (true);
-			} else {
-				nca.SetMaterialColor (nca.cols [index]);
 			}
+			nca.SetMaterialColor (nca.cols [index]);
 		}
 	}
 

@@ -26,15 +26,9 @@ public class TimeInput : MonoBehaviour {
 
 	void Cal()
 	{
-		try 
-		{
-			m = int.Parse (mInputField.text);
-			s = int.Parse (sInputField.text);
-			totalSeconds = m * 60 + s;
-		} 
-		catch
-		{
-			
-		}
+		// An empty or non-numeric field counts as 0.
+		int.TryParse (mInputField.text, out m);
+		int.TryParse (sInputField.text, out s);
+		totalSeconds = m * 60 + s;
 	}
 }

@@ -29,7 +29,7 @@ public class UI : MonoBehaviour
 	public Text LevelNum;
     public Text LevelName;
 	private RectTransform LevelNameRT;
-	private static bool UndoLock = false;
+	private bool UndoLock = false;
     private bool isLevelNameMove = false;
     private float levelNameWidth = 0f;
     private Vector2 levelNamePositoin = Vector2.zero;
@@ -128,9 +128,11 @@ public class UI : MonoBehaviour
         Game.isGameOver = false;
         ChoicePanel.SetActive(false);
         int maxLevel = MyTextAsset.getMaxLevel();
-        // int.Parse throws on empty or non-numeric input. A value above the limit is clamped
-        // below, and the player is told the highest level allowed.
-        int index = int.Parse(InputLevel.text) - 1;
+        // Empty or non-numeric input loads nothing. A value above the limit is clamped below,
+        // and the player is told the highest level allowed.
+        int level;
+        if (!int.TryParse(InputLevel.text, out level)) return;
+        int index = level - 1;
         MyTextAsset.setChessBookIndex(Mathf.Min(index,maxLevel));
         MyTextAsset.saveChessBookIndex();
         ReadChessBookButton();
@@ -217,7 +219,7 @@ public class UI : MonoBehaviour
         {
 			MyTextAsset.ChessBook cb = MyTextAsset.instance.getChessBook();
             SetLevel(true, MyTextAsset.getChessBookIndex() + 1, cb.name);
-            Position.New(cb.fen, 2);
+            New(cb.fen, 2);
             SetMode(Game.Mode.Challenge);
             Game.isGameOver = false;
             NewPanel.SetActive(false);
@@ -452,8 +454,8 @@ public class UI : MonoBehaviour
     /// <returns></returns>
     public IEnumerator WaitForUndo()
     {
-        // UndoLock is static and stays set across both steps and their 0.5 s waits, so repeated
-        // taps cannot start overlapping undos.
+        // UndoLock stays set across both steps and their 0.5 s waits, so repeated taps cannot
+        // start overlapping undos.
         UndoLock = true;
         for (int i = 0; i < 2; i++)
         {
@@ -763,7 +765,7 @@ public class UI : MonoBehaviour
 
     /// <summary>
     /// Reads from the current render target, so the call has to come after the frame is drawn. The
-    /// caller waits before calling it.
+    /// caller waits for the end of the frame before calling it.
     /// </summary>
     private void CaptureCamera(string filename, Rect rect) 
     { 
@@ -773,12 +775,13 @@ public class UI : MonoBehaviour
  
     //最后将这些纹理数据，成一个png图片文件 
     byte[] bytes = screenShot.EncodeToPNG(); 
+        Destroy(screenShot);
         System.IO.File.WriteAllBytes(filename, bytes);
     } 
 
     public IEnumerator WaitForShare()
     {
-        yield return new WaitForSeconds(0.1f);
+        yield return new WaitForEndOfFrame();
         // The file name carries a timestamp to the second, so two shares within the same second
         // write to the same file.
         string imageFilePath = Application.persistentDataPath + "/Screenshot" + System.DateTime.Now.ToString("yyyyMMddHHmmss") + ".png";

@@ -31,7 +31,7 @@ public class OfflineTests
 
     static string Fen(int book, int level) => File.ReadAllLines(Path.Combine(AppContext.BaseDirectory, "Resources", "book" + book + ".txt"))[level].Split(' ', 2)[1];
 
-    /// <summary>Against the engine: a reply, undo of two plies, a hint, a banned reply replaced, mirror.</summary>
+    /// <summary>Against the engine: a reply, undo of two plies, a hint, a banned reply replaced, mirror; undo again after leaving mid-undo.</summary>
     [Fact]
     public void PlayAgainstEngine()
     {
@@ -55,7 +55,10 @@ public class OfflineTests
         H.Do("call UI.MirrorButton");
         Assert.Equal(9, GameObject.Find("16").transform.position.y);
         Assert.Equal(b, Board());
-        H.Do("call UI.MirrorButton");
+        H.Do("call UI.MirrorButton", "call UI.Undo", "load chess", "move h2e2");
+        Reply(3);
+        H.Do("call UI.Undo", "wait 1.2");
+        Assert.Equal(1, Position.nMoveNum);
     }
 
     /// <summary>Two players on one phone: taps for both sides, an illegal move refused, a mate shown.</summary>
@@ -90,9 +93,11 @@ public class OfflineTests
         Assert.True(Game.isGameOver);
         Assert.Equal((1299, 1, 1), (PlayerPrefs.GetInt("score"), PlayerPrefs.GetInt("win"), PlayerPrefs.GetInt("finished")));
         Assert.Equal("积分:1299", H.Text("ScoreText"));
+        H.Do("call ScoreSystem.AddScore 2");
+        Assert.Equal((1, 1, 1), (PlayerPrefs.GetInt("draw"), PlayerPrefs.GetInt("win"), PlayerPrefs.GetInt("loss")));
     }
 
-    /// <summary>Puzzle levels: level 1 loads, its mate unlocks level 2, Next opens it.</summary>
+    /// <summary>Puzzle levels: level 1 loads, its mate unlocks level 2, Next opens it; Next while the engine searches drops its answer.</summary>
     [Fact]
     public void PuzzleLevels()
     {
@@ -109,6 +114,10 @@ public class OfflineTests
         H.Do("call UI.Next");
         Assert.Equal("第2关", H.Text("LevelNum"));
         Assert.Equal(Fen(0, 1), Position.startFen);
+        PlayerPrefs.SetInt("maxLevel0", 2);
+        Host.Do("move c6c8");
+        Assert.DoesNotContain("Illegal move", H.Printed("call UI.Next", "wait 1"));
+        Assert.Equal((Fen(0, 2), 1), (Position.startFen, Position.nMoveNum));
     }
 
     /// <summary>Set-up: pieces from the box onto the board, Finish starts a game against the engine.</summary>
@@ -127,7 +136,7 @@ public class OfflineTests
         Assert.Contains("8 . . . k . . . . .", Board());
     }
 
-    /// <summary>Replay: a saved game with a comment (Next, Comment, Previous, Auto), then an xqf game with a variation.</summary>
+    /// <summary>Replay: a saved game with a comment (Next, Comment, Previous, Auto, Auto again after leaving mid-play), then an xqf game with a variation.</summary>
     [Fact]
     public void ReplaySavedGame()
     {
@@ -142,6 +151,8 @@ public class OfflineTests
         H.Do("tap CommentButton", "tap PreviousButton", "call DaPu.Auto");
         H.Until(() => Position.nMoveNum == 3 && DaPu.instance.AutoButtonText.text == "自动");
         Assert.Contains("7 . c . . . . n c .", Board());
+        H.Do("tap PreviousButton", "tap PreviousButton", "call DaPu.Auto", "load chess", "call UI.LoadButton", "call DaPu.Auto", "wait 1.5");
+        Assert.Equal(3, Position.nMoveNum);
         File.WriteAllText(Path.Combine(dir, "b.pgn"), $"{fen}|0#4|{H.Mv("h2e2")}#6|{H.Mv("h9g7")}#0|{H.Mv("b2e2")}#1\n{{3}} 变着\n");
         H.Do("call UI.LoadButton", "tap NextButton");
         Assert.Contains("Text: 2", H.Show());
@@ -290,6 +301,7 @@ public class OfflineTests
                     var c = await http.GetContextAsync();
                     if (c.Request.Url.AbsolutePath == "/slow") continue;
                     var b = Encoding.UTF8.GetBytes("echo " + new StreamReader(c.Request.InputStream).ReadToEnd());
+                    if (c.Request.Url.AbsolutePath == "/error") c.Response.StatusCode = 500;
                     c.Response.OutputStream.Write(b);
                     c.Response.Close();
                 }
@@ -306,7 +318,12 @@ public class OfflineTests
             none.OnConnectFailed = () => refused = true;
             none.OnRequestTimeOut = () => failed = true;
             none.Request();
-            Assert.True(Engine.RunUntil(() => timedOut && refused, 5), $"{timedOut} {refused}");
+            var error = ClientAsyncHttp.Create(url + "error", "x", _ => failed = true, 5);
+            bool errored = false;
+            error.OnConnectFailed = () => errored = true;
+            error.OnRequestTimeOut = () => failed = true;
+            error.Request();
+            Assert.True(Engine.RunUntil(() => timedOut && refused && errored, 5), $"{timedOut} {refused} {errored}");
             Engine.Run(2);
             Assert.Equal("echo hi", got);
             Assert.False(failed);

@@ -80,7 +80,7 @@ public class OnlineTests : IDisposable
         To("enter");
         Assert.NotEqual(referrer, PersonalInfo.username);
         H.Do("load chooseRoom", "call ChooseRoom.Gift");
-        See("恭喜您获得了2100个金币");
+        See("恭喜您获得了2000个金币");
     }
 
     /// <summary>A server that needs a newer version: the update message, whose OK opens updataUrl.</summary>
@@ -106,7 +106,7 @@ public class OnlineTests : IDisposable
         H.Do("tap ChangeNickName", "type ChangeNickNameInputField 小明", "call ChooseRoom.OK");
         H.Until(() => H.Text("nameText") == "小明");
         H.Do("call ChooseRoom.Gift");
-        See("恭喜您获得了1100个金币");
+        See("恭喜您获得了1000个金币");
         Assert.Equal("1100", H.Text("coin"));
         H.Do("call ChooseRoom.Gift");
         See("message text: 您已经领取过新手礼包");
@@ -176,7 +176,7 @@ public class OnlineTests : IDisposable
         To("endGame");
     }
 
-    /// <summary>Market: puzzles made from the set-up, listed under all and mine (none shown when one has none), paged; bought, tried again, won and paid; settled by the owner, and gone from the list.</summary>
+    /// <summary>Market: puzzles made from the set-up, listed under all and mine (none shown when one has none), paged; bought, tried again, won and paid; settled by the owner, and gone from the list; an empty next page keeps the cells shown.</summary>
     [Fact]
     public void EndGameMarketCreateListBuyWinSettle()
     {
@@ -223,6 +223,8 @@ public class OnlineTests : IDisposable
         See("恭喜您获得了30个金币");
         Assert.Equal(1020, PersonalInfo.coin);
         Assert.DoesNotContain("挑战数", H.Show());
+        H.Do("call EndGame.OnClickPrevious", "wait 0.3", "call EndGame.OnClickNext", "wait 0.3", "tap button 0");
+        See("20金币挑战");
     }
 
     void PublicTable()

@@ -67,4 +67,7 @@ namespace UnityEngine
         internal readonly float seconds;
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
     }
+
+    // Waits for the next round of coroutines, which runs after the frame's updates.
+    public sealed class WaitForEndOfFrame { }
 }

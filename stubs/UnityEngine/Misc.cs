@@ -79,6 +79,7 @@ namespace UnityEngine
         public static Vector3 mousePosition { get; internal set; }
         public static bool GetMouseButtonDown(int button) => button == 0 && down;
         public static bool GetKeyDown(KeyCode k) => key == k;
+        public static int touchCount => down ? 1 : 0;
         public static Touch GetTouch(int index) => new Touch { fingerId = index, position = mousePosition };
     }
 

@@ -100,8 +100,8 @@ namespace Joker.Network
             }
 
 
-            // Set when the connection failed (while writing the body, or on .NET while getting the
-            // response). Other exceptions are only logged and leave the request to the timeout.
+            // Set when the connection failed while writing the body (other exceptions there are only
+            // logged and leave the request to the timeout), or when getting the response failed.
             if (_isConnectFailedTriggered) {
                 _isConnectFailedTriggered = false;
                 _isWaitingResponse = false;
@@ -160,17 +160,20 @@ namespace Joker.Network
                 HttpWebResponse webResponse = (HttpWebResponse)webRequest.EndGetResponse(ar);
                 OnResponseReceived(webResponse, webRequest);
             }
-            catch (WebException ex)
+            catch (Exception ex)
             {
-                // .NET connects here: no reply and no abort (a time-out's) means the connection failed.
-                if (ex.Status != WebExceptionStatus.RequestCanceled && ex.Response == null) _isConnectFailedTriggered = true;
+                // .NET connects here. Any failure but the abort of a time-out (already reported) is
+                // one: no connection, an error status (its response is closed), an unreadable reply.
+                WebException webException = ex as WebException;
+                if (webException == null || webException.Status != WebExceptionStatus.RequestCanceled) _isConnectFailedTriggered = true;
+                if (webException != null && webException.Response != null) webException.Response.Close();
             }
         }
 
         void OnResponseReceived(HttpWebResponse response, HttpWebRequest request)
         {
-            // A non-OK status is only logged and sets no flag, so the caller learns of it only
-            // through the timeout.
+            // A non-OK success status is only logged and sets no flag, so the caller learns of it
+            // only through the timeout.
             if (response.StatusCode == HttpStatusCode.OK)
             {
                 Stream responseStream = response.GetResponseStream();
@@ -186,6 +189,7 @@ namespace Joker.Network
             else
             {
                 Debug.LogFormat("<color=yellow>接收请求失败，状态{0}</color>", response.StatusCode);
+                response.Close();
             }
         }
     }
