@@ -99,7 +99,7 @@ public class ChooseRoom : MonoBehaviour
         {
             // GameCoin in the reply replaces the stored coin total. The name comes from the sent
             // parameters, not from the reply.
-            PersonalInfo.coin = (int)((ActionParam)actionResult)["GameCoin"];
+            PersonalInfo.coin = (int)actionResult["GameCoin"];
             PersonalInfo.NickName = actionParam["NickName"].ToString();
             chooseRoomView.setName(PersonalInfo.NickName);
             chooseRoomView.setCoin(PersonalInfo.coin);
@@ -143,7 +143,7 @@ public class ChooseRoom : MonoBehaviour
         {
             // GameCoin replaces the stored total, and the prompt shows what it added.
             int before = PersonalInfo.coin;
-            PersonalInfo.coin = ((ActionParam)actionResult).Get<int>("GameCoin");
+            PersonalInfo.coin = actionResult.Get<int>("GameCoin");
             chooseRoomView.setCoin(PersonalInfo.coin);
             PromptMessage("恭喜您获得了" + (PersonalInfo.coin - before) + "个金币");
         }, null);

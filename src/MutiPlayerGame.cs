@@ -30,14 +30,14 @@ public class MutiPlayerGame : Game
         Action1009.setPushListening(actionResult =>
         {
             print("收到认输信息");
-            int LossUserId = (int)(actionResult as ActionParam)["LossUserId"];
-            string LossNickName = (actionResult as ActionParam)["LossNickName"].ToString();
+            int LossUserId = (int)actionResult["LossUserId"];
+            string LossNickName = actionResult["LossNickName"].ToString();
             // Coin and score come back as new totals and overwrite local values; the Ins fields
             // are only the change shown to the player.
-            PersonalInfo.coin = (int)(actionResult as ActionParam)["GameCoin"];
-            PersonalInfo.score = (int)(actionResult as ActionParam)["ScoreNum"];
-            int InsScoreNum = (int)(actionResult as ActionParam)["InsScoreNum"];
-            int InsCoinNum = (int)(actionResult as ActionParam)["InsCoinNum"];
+            PersonalInfo.coin = (int)actionResult["GameCoin"];
+            PersonalInfo.score = (int)actionResult["ScoreNum"];
+            int InsScoreNum = (int)actionResult["InsScoreNum"];
+            int InsCoinNum = (int)actionResult["InsCoinNum"];
             string tip = string.Empty;
             // LossUserId names the loser, so the winner is the other colour: when we lost,
             // ShowWiner gets our own colour, otherwise 1 - myColor.
@@ -78,7 +78,7 @@ public class MutiPlayerGame : Game
         //和棋结果
         Action1013.setPushListening(actionResult =>
         {
-            int op = (int)(actionResult as ActionParam)["Op"];
+            int op = (int)actionResult["Op"];
             // Any Op other than 0 or 1 is ignored.
             if (op == 0)
             {
@@ -97,7 +97,7 @@ public class MutiPlayerGame : Game
         Action2010.setPushListening(actionResult =>
         {
             // A move of zero or less means no move was made, and the clocks are also left alone.
-            int move = (int)(actionResult as ActionParam)["Move"];
+            int move = (int)actionResult["Move"];
             if (move > 0)
             {
                 int src = Position.SRC(move);
@@ -105,8 +105,8 @@ public class MutiPlayerGame : Game
                 // The opponent's move is applied through the computer-move path, since their seat
                 // is flagged as computer.
                 ComputerGo(src, dst);
-                float currAllTime0 = (float)(actionResult as ActionParam)["currAllTime0"];
-                float currAllTime1 = (float)(actionResult as ActionParam)["currAllTime1"];
+                float currAllTime0 = (float)actionResult["currAllTime0"];
+                float currAllTime1 = (float)actionResult["currAllTime1"];
                 // currAllTime0 belongs to our seat (PersonalInfo.Id) and currAllTime1 to the other
                 // seat, 1 - Id, so the seat ids must be 0 and 1.
                 int sdPlayer = PersonalInfo.Id;
@@ -116,12 +116,12 @@ public class MutiPlayerGame : Game
         });
         //逃跑游戏
         Action2013.setPushListening(actionResult => {
-            int FleeUserId = (int)(actionResult as ActionParam)["FleeUserId"];
-            string FleeNickName = (actionResult as ActionParam)["FleeNickName"].ToString();
-            PersonalInfo.coin = (int)(actionResult as ActionParam)["GameCoin"];
-            PersonalInfo.score = (int)(actionResult as ActionParam)["ScoreNum"];
-            int InsScoreNum = (int)(actionResult as ActionParam)["InsScoreNum"];
-            int InsCoinNum = (int)(actionResult as ActionParam)["InsCoinNum"];
+            int FleeUserId = (int)actionResult["FleeUserId"];
+            string FleeNickName = actionResult["FleeNickName"].ToString();
+            PersonalInfo.coin = (int)actionResult["GameCoin"];
+            PersonalInfo.score = (int)actionResult["ScoreNum"];
+            int InsScoreNum = (int)actionResult["InsScoreNum"];
+            int InsCoinNum = (int)actionResult["InsCoinNum"];
             // After the opponent flees, only our own name and score are put back into the player
             // panel.
             UI.instance.netMenu.clearPlayerInfo();

@@ -99,7 +99,7 @@ public class NetEndGame : SingePlayerGame
                 {
                     // winCoin is the reward the server reports. The local coin total is not
                     // changed here.
-                    Base.PromptMessage("恭喜您赢得了" + (actionResult as ActionParam)["winCoin"].ToString() + "金币");
+                    Base.PromptMessage("恭喜您赢得了" + actionResult["winCoin"].ToString() + "金币");
                 }
                 ,actionParam
             );

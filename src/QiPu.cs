@@ -33,7 +33,7 @@ public class QiPu : MonoBehaviour {
 			}
 
 			ButtonText.text = LandanexClass.Common.DES.Decrypt (name);
-			Button item = Instantiate (Item) as Button;
+			Button item = Instantiate (Item);
 			buttonList.Add (item);
 			item.transform.SetParent (Item.transform.parent);
 			item.transform.position = Item.transform.position;

@@ -8,7 +8,7 @@ public class Shadow : MonoBehaviour {
 		// here.
 		for (int i=16; i < 48; i++) {
 			Transform parent = GameObject.Find (""+i).transform;
-			Transform child = ((GameObject)Instantiate (ShadowProjector)).transform;
+			Transform child = Instantiate (ShadowProjector).transform;
 			child.SetParent (parent);
 			// The offset is in the piece's local space, so each shadow follows its piece.
 			child.localPosition = new Vector3 (0.2f, -0.2f, 0.3f);//右上

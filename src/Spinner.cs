@@ -33,7 +33,7 @@ public class Spinner : MonoBehaviour {
 				
 				// Item objects are reused across refreshes; the name holds the index that
 				// OnClickItem parses back.
-				items.Add (i, GameObject.Instantiate (item) as GameObject);
+				items.Add (i, GameObject.Instantiate (item));
 				items [i].transform.SetParent (listView.transform);
 				items [i].transform.localScale = Vector3.one;
 				items[i].name = "" + i;
