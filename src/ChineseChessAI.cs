@@ -50,7 +50,6 @@ public class ChineseChessAI : MonoBehaviour
         {
             if (MySceneManager.getActiveScene().name == "chess")
             {
-                string fenStr = Position.ToFenString() + " - - 0 1";
                 using (AndroidJavaClass activityClass = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
                 {
                     using (AndroidJavaObject activityInstance = activityClass.GetStatic<AndroidJavaObject>("currentActivity"))

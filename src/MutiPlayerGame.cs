@@ -255,7 +255,6 @@ public class MutiPlayerGame : Game
     {
         print("掉线重连:");
         string fen = actionResult.Get<string>("fen");
-        int move = actionResult.Get<int>("move");
         int CptDrw = actionResult.Get<int>("CptDrw");
         int MovePos = actionResult.Get<int>("MovePos");
 
@@ -263,7 +262,6 @@ public class MutiPlayerGame : Game
         // running flag compares it with the player's seat id.
         Position.sdPlayer = MovePos;
         print(MovePos);
-        int TableId = actionResult.Get<int>("TableId");
         //玩家个数
         int Length = actionResult.Get<int>("Length");
         print("人数:" + Length);

@@ -89,7 +89,7 @@ public class MyEndGameList : GridSystem, IEndGameList
 
 		ActionParam actionParam = new ActionParam ();
 		actionParam ["PageIndex"] = PageIndex;
-		actionParam ["PageSize"] = 4;
+		actionParam ["PageSize"] = PageSize;
 		actionParam ["mode"] = 1;
 		Base.Send (1016, delegate(ActionResult actionResult) {
 			if(!UpdateInfo(PageIndex, actionResult))
