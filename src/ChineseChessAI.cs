@@ -157,12 +157,12 @@ public class ChineseChessAI : MonoBehaviour
         int src = Position.COORD_XY(x + 3, 12 - y);
         int dst = Position.COORD_XY(targetX + 3, 12 - targetY);
 
-        int id2 = id;
+        int calculationId = id;
         string[] sz = value.Split('|');
         // An optional "|id" suffix names the calculation. Without it, the current id is used.
         if (sz.Length > 1)
-            id2 = int.Parse(sz[1]);
-        Game.instance.GetBestMove(src, dst, id2, 0);
+            calculationId = int.Parse(sz[1]);
+        Game.instance.GetBestMove(src, dst, calculationId, 0);
     }
 
     /// <summary>

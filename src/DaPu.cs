@@ -25,8 +25,8 @@ public class DaPu : MonoBehaviour {
 	//开始播放按钮标志
 	private bool AutoLock = false;
 
-	//总步数
-	private int nMaxMove;
+	//当前步数
+	private int nCurrentMove;
 	//步数表
 	private int[] wmvMoveTable;
 	//注释表
@@ -160,14 +160,14 @@ public class DaPu : MonoBehaviour {
 		//先判断是否找到PGN文件
 		if (str.Length > 1) {
 			
-			nMaxMove = 0;
+			nCurrentMove = 0;
 			
 			fen = str[0];
 			Debug.Log(fen);
 
 			UI.New(fen, 2);
 
-			// Entry 0 is the first move; nMaxMove indexes it, so playback starts at move zero.
+			// Entry 0 is the first move; nCurrentMove indexes it, so playback starts at move zero.
 			wmvMoveTable = new int[str.Length - 1];
 			for (int i = 0; i < wmvMoveTable.Length; i++) {
 				wmvMoveTable [i] = int.Parse(str[i + 1]);
@@ -185,7 +185,7 @@ public class DaPu : MonoBehaviour {
 		//先判断是否找到PGN文件
 		if (str.Length > 1) {
 
-			nMaxMove = 0;
+			nCurrentMove = 0;
 
 			fen = str[0];
 			Debug.Log(fen);
@@ -197,7 +197,7 @@ public class DaPu : MonoBehaviour {
 			// Holds the first node of each open variation; more than 1024 nested openings would
 			// overflow it.
 			XqfNode[] xqfNodeStack = new XqfNode[1024];
-			bool m_bNewMove = false;
+			bool bNewMove = false;
 
 			for (int i = 0; i < wmvMoveTable.Length; i++) 
 			{
@@ -219,9 +219,9 @@ public class DaPu : MonoBehaviour {
 					subNode.mv = wmvMoveTable [i];
 					subNode.id = i;
 					//判断是否是上一步的变化 
-					if(m_bNewMove)
+					if(bNewMove)
 					{
-						m_bNewMove = false;
+						bNewMove = false;
 						// Attaches this move as an alternative to the node on top of the stack,
 						// under the same parent.
 						subNode.parent = xqfNodeStack[nChildTop].parent;
@@ -249,7 +249,7 @@ public class DaPu : MonoBehaviour {
 					{
 						//删除栈中前一步的节点
 						--nChildTop;
-						m_bNewMove = true;	
+						bNewMove = true;	
 					}		
 				}
 
@@ -284,7 +284,7 @@ public class DaPu : MonoBehaviour {
 
 			pXqfNode = pXqfNode.chlidren[i];
 		
-			nMaxMove++;
+			nCurrentMove++;
 			int iMove = pXqfNode.mv;
 			int sqSrc = Position.SRC (iMove);
 			int sqDst = Position.DST (iMove);
@@ -303,11 +303,11 @@ public class DaPu : MonoBehaviour {
 		if (mode == 0) {
 			// Does nothing while a piece is still moving or when the last move is already shown.
 			if (wmvMoveTable != null && !Game.isMove &&
-				nMaxMove + 1 < wmvMoveTable.Length) {
+				nCurrentMove + 1 < wmvMoveTable.Length) {
 			
-				nMaxMove++;
+				nCurrentMove++;
 
-				int iMove = wmvMoveTable [nMaxMove];
+				int iMove = wmvMoveTable [nCurrentMove];
 
 				int sqSrc = Position.SRC (iMove);
 				int sqDst = Position.DST (iMove);
@@ -318,7 +318,7 @@ public class DaPu : MonoBehaviour {
 			}
 		} else if (mode == 1) {
 			if (pXqfNode != null && !Game.isMove &&
-				nMaxMove + 1 < wmvMoveTable.Length) {
+				nCurrentMove + 1 < wmvMoveTable.Length) {
 
 				int count = pXqfNode.chlidren.Count;
 				if(count > 0)
@@ -349,7 +349,7 @@ public class DaPu : MonoBehaviour {
 
 						pXqfNode = pXqfNode.chlidren [0];
 			
-						nMaxMove++;
+						nCurrentMove++;
 						int iMove = pXqfNode.mv;
 						int sqSrc = Position.SRC (iMove);
 						int sqDst = Position.DST (iMove);
@@ -372,24 +372,24 @@ public class DaPu : MonoBehaviour {
 	public void Previous()
 	{
 		if (mode == 0) {
-			if (wmvMoveTable !=null && !Game.isMove && nMaxMove > 0) {
+			if (wmvMoveTable !=null && !Game.isMove && nCurrentMove > 0) {
 
 				Game.instance.Undo ();
 				Game.instance.ShowStep();
-				nMaxMove--;
+				nCurrentMove--;
 
 				show (1);
 			}
 		} else if (mode == 1) {
 
-			if (pXqfNode != null && !Game.isMove && nMaxMove > 0) {
+			if (pXqfNode != null && !Game.isMove && nCurrentMove > 0) {
 
 				Game.instance.Undo ();
 				Game.instance.ShowStep();
 				// Moves back up the tree, so after stepping back Next offers the same branches
 				// again.
 				pXqfNode = pXqfNode.parent;
-				nMaxMove--;
+				nCurrentMove--;
 				
 				show (1);
 			}
@@ -398,10 +398,10 @@ public class DaPu : MonoBehaviour {
 
 	private void show(int childrenCount)
 	{
-		if (nMaxMove == 0) {
+		if (nCurrentMove == 0) {
 			PreviousButton.interactable = false;
 			NextButton.interactable = true;
-		} else if (childrenCount == 0 || nMaxMove == wmvMoveTable.Length - 1) {
+		} else if (childrenCount == 0 || nCurrentMove == wmvMoveTable.Length - 1) {
 			PreviousButton.interactable = true;
 			NextButton.interactable = false;
 		} else {
@@ -418,23 +418,23 @@ public class DaPu : MonoBehaviour {
 		if (mode == 0) {
 
 			
-			if (szCommentTable != null && nMaxMove < szCommentTable.Length) {
+			if (szCommentTable != null && nCurrentMove < szCommentTable.Length) {
 				bool bInteractable = true;
 				// Comments are fetched once per move from the Android side; null marks one not
 				// fetched yet.
-				if (szCommentTable [nMaxMove] == null) {
+				if (szCommentTable [nCurrentMove] == null) {
 					using (AndroidJavaClass ajc = new AndroidJavaClass ("com.unity3d.player.UnityPlayer"))
 					{
 						using (AndroidJavaObject jo = ajc.GetStatic<AndroidJavaObject> ("currentActivity"))
 						{
-							szCommentTable [nMaxMove] = jo.Call<string> ("ReadPgnComment", nMaxMove);
+							szCommentTable [nCurrentMove] = jo.Call<string> ("ReadPgnComment", nCurrentMove);
 						}
 					}
 				}
 				// "[NULL]" and "[error]" mean no comment to show, so the button is disabled.
-				if (szCommentTable [nMaxMove] == "[NULL]") {
+				if (szCommentTable [nCurrentMove] == "[NULL]") {
 					bInteractable = false;
-				} else if (szCommentTable [nMaxMove] == "[error]") {
+				} else if (szCommentTable [nCurrentMove] == "[error]") {
 				
 					bInteractable = false;
 				} 
@@ -464,9 +464,9 @@ public class DaPu : MonoBehaviour {
 	public void Comment()
 	{
 		if (mode == 0) {
-			if (szCommentTable != null && nMaxMove < szCommentTable.Length) {
+			if (szCommentTable != null && nCurrentMove < szCommentTable.Length) {
 
-				ShowComment(CommentText, szCommentTable [nMaxMove]);
+				ShowComment(CommentText, szCommentTable [nCurrentMove]);
 			}
 		} else if (mode == 1) {
 			if (pXqfNode != null) {
@@ -509,7 +509,7 @@ public class DaPu : MonoBehaviour {
 		if (mode == 0) {
 			// Steps one move per second until the end or a stop request; Next itself may do
 			// nothing while a piece is moving.
-			while(nMaxMove + 1 < wmvMoveTable.Length && !isStop)
+			while(nCurrentMove + 1 < wmvMoveTable.Length && !isStop)
 			{
 				Next();
 

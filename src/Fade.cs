@@ -9,8 +9,8 @@ public class Fade : MonoBehaviour
     /// <summary>
     /// Frame counter for the running fade; reset by setText.
     /// </summary>
-    int f;
-    int fadeOutf;
+    int frame;
+    int fadeOutFrames;
     bool startFadeOut;
     public static Fade instance;
 
@@ -25,17 +25,17 @@ public class Fade : MonoBehaviour
     {
         if (startFadeOut)
         {
-            if(f < fadeOutf)
+            if(frame < fadeOutFrames)
             {
                 float lerp;
 
                 // Progress runs 0 to (n-1)/n, so alpha never reaches 0 before the object is
                 // hidden.
-                lerp = ((float)f) / ((float)fadeOutf);
+                lerp = (float)frame / fadeOutFrames;
                 float alpha = Mathf.Lerp(1, 0, lerp);
                 m_Text.color = new Color(m_Text.color.r, m_Text.color.g, m_Text.color.b, alpha);
-                f++;
-                if (f == fadeOutf)
+                frame++;
+                if (frame == fadeOutFrames)
                 {
                     startFadeOut = false;
                     m_Text.gameObject.SetActive(false);
@@ -50,8 +50,8 @@ public class Fade : MonoBehaviour
         m_Text.text = text;
         startFadeOut = false;
         m_Text.gameObject.SetActive(true);
-        f = 0;
-        fadeOutf = 0;
+        frame = 0;
+        fadeOutFrames = 0;
         m_Text.color = new Color(m_Text.color.r, m_Text.color.g, m_Text.color.b, 1);
     }
 
@@ -61,7 +61,7 @@ public class Fade : MonoBehaviour
         {
             // Duration is counted in frames assuming 60 per second, e.g. 1.5 s gives 90 frames; a
             // time under 1/60 s gives 0 frames, so Update never fades or hides the text.
-            fadeOutf = (int)(fadeOutTime * 60);
+            fadeOutFrames = (int)(fadeOutTime * 60);
             startFadeOut = true;
         }
     }

@@ -24,12 +24,12 @@ public class NetMenu : MonoBehaviour {
 		});
 	}
 
-    public void setPlayerInfo(int index, ActionResult t,string NickName,int Id) {
+    public void setPlayerInfo(int index, ActionResult player,string NickName,int Id) {
         setPlayerName(NickName,index);
         // An explicit cast of the result fields. It throws if GameScore or GameCoin is missing or
         // has an incompatible type.
-        int GameScore = (int)t["GameScore"];
-        int coin = (int)t["GameCoin"];
+        int GameScore = (int)player["GameScore"];
+        int coin = (int)player["GameCoin"];
         setPlayerScore(GameScore.ToString(), index);
         if (index == 0)
         {

@@ -8,8 +8,8 @@ public class TimeInput : MonoBehaviour {
 	[SerializeField]
 	UI::InputField sInputField;
 
-	private int m;
-	private int s;
+	private int minutes;
+	private int seconds;
 	public int totalSeconds;
 
 	// Use this for initialization
@@ -27,8 +27,8 @@ public class TimeInput : MonoBehaviour {
 	void Cal()
 	{
 		// An empty or non-numeric field counts as 0.
-		int.TryParse (mInputField.text, out m);
-		int.TryParse (sInputField.text, out s);
-		totalSeconds = m * 60 + s;
+		int.TryParse (mInputField.text, out minutes);
+		int.TryParse (sInputField.text, out seconds);
+		totalSeconds = minutes * 60 + seconds;
 	}
 }

@@ -38,7 +38,7 @@ public class UI : MonoBehaviour
 	public GameObject MovedPiece;
 	public GameObject point;
 
-	private float k = 1;
+	private float widthScale = 1;
 
 	public Message message;
 
@@ -80,32 +80,32 @@ public class UI : MonoBehaviour
                 text.text = "黑方";
             }
         }
-        Text text2 = GameObject.Find("OnlineCalculatorText").GetComponent<Text>();
+        Text label = GameObject.Find("OnlineCalculatorText").GetComponent<Text>();
         if (Game.isOnlineCalculator)
         {
-            text2.text = "开启";
+            label.text = "开启";
         }
         else
         {
-            text2.text = "关闭";
+            label.text = "关闭";
         }
-        text2 = GameObject.Find("RedText").GetComponent<Text>();
+        label = GameObject.Find("RedText").GetComponent<Text>();
         if (Game.isRedComputer)
         {
-            text2.text = "电脑";
+            label.text = "电脑";
         }
         else
         {
-            text2.text = "棋手";
+            label.text = "棋手";
         }
-        text2 = GameObject.Find("BlackText").GetComponent<Text>();
+        label = GameObject.Find("BlackText").GetComponent<Text>();
         if (Game.isBlackComputer)
         {
-            text2.text = "电脑";
+            label.text = "电脑";
         }
         else
         {
-            text2.text = "棋手";
+            label.text = "棋手";
         }
 
     }
@@ -698,9 +698,9 @@ public class UI : MonoBehaviour
             float width = tg.GetPreferredWidth(name, setting);
             // Scales text width to a 1024-wide reference screen. Names wider than 190 units scroll
             // instead of being clipped.
-            k = 1024f / Screen.width;
+            widthScale = 1024f / Screen.width;
 
-            if (width * k > 190)
+            if (width * widthScale > 190)
             {
                 isLevelNameMove = true;
                 string newName = name;
@@ -711,7 +711,7 @@ public class UI : MonoBehaviour
                     newName += "  " + name;
                 }
                 LevelName.text = newName;
-                levelNameWidth = tg.GetPreferredWidth(newName, setting) * k;
+                levelNameWidth = tg.GetPreferredWidth(newName, setting) * widthScale;
                 // The start position puts the left edge of the text 32 units in from the 190-wide
                 // box, whose half-width is 95.
                 levelNamePositoin = new Vector2(levelNameWidth / 2 - 95 + 32, LevelNameRT.anchoredPosition.y);
